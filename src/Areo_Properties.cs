@@ -34,7 +34,7 @@ public class Areo_Properties : MarbleProperties
 
 		// Only marbles created during marble selection listen for state changes. Others rely on
 		// the NightModeEnabled setter.
-		if (GameController.Instance.GameState == GameController.GameStates.SelectMarble)
+		if (GameController.Instance.GameState == GameController.GameStates.Home)
 		{
 			// Listen
 			GameController.Instance.OnGameStateUpdated += OnGameStateUpdated;

@@ -12,7 +12,7 @@ public class EarthII_Properties : MarbleProperties
 
 	private	void Awake()
 	{
-		if (GameController.Instance.GameState == GameController.GameStates.SelectMarble)
+		if (GameController.Instance.GameState == GameController.GameStates.Home)
 		{
 			// Listen
 			GameController.Instance.OnGameStateUpdated += OnGameStateUpdated;

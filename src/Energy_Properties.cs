@@ -28,7 +28,7 @@ public class Energy_Properties : MarbleProperties
 			particleEmissionValues[i] = particles[i].emission.rateOverTime.constant;
 		}
 
-		if (GameController.Instance.GameState == GameController.GameStates.SelectMarble)
+		if (GameController.Instance.GameState == GameController.GameStates.Home)
 		{
 			if(SoundManager.Instance.SoundsAreOn) 
 			{

@@ -20,14 +20,14 @@ public class GameCenter : MonoBehaviour
 
     // Unique achievement and leaderboard IDs.
 
-    private string ACH_1MARBLE = "YOUR_ACHIEVEMENT_1_MARBLE_ID";
-    private string ACH_5MARBLES = "YOUR_ACHIEVEMENT_5_MARBLES_ID";
-    private string ACH_10MARBLES = "YOUR_ACHIEVEMENT_10_MARBLES_ID";
-    private string ACH_30MARBLES = "YOUR_ACHIEVEMENT_30_MARBLES_ID";
-    private string ACH_50MARBLES = "YOUR_ACHIEVEMENT_50_MARBLES_ID"; 
-    private string ACH_100MARBLES = "YOUR_ACHIEVEMENT_100_MARBLES_ID";
+    private string ACH_1MARBLE = GPGSIds.achievement_first_marble;
+    private string ACH_5MARBLES = GPGSIds.achievement_marble_5;
+    private string ACH_10MARBLES = GPGSIds.achievement_marble_10;
+    private string ACH_30MARBLES = GPGSIds.achievement_marble_30;
+    private string ACH_50MARBLES = GPGSIds.achievement_marble_50; 
+    private string ACH_100MARBLES = GPGSIds.achievement_marble_100;
 
-    private string LEAD_BEST_SCORE = "YOUR_LEADERBOARD_BEST_SCORE_ID";
+    private string LEAD_BEST_SCORE = GPGSIds.leaderboard_best_score;
 
     //Class instance
     private static GameCenter _instance;

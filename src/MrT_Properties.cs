@@ -26,7 +26,7 @@ public class MrT_Properties : MarbleProperties
 
 		// Only marbles created during marble selection follow state changes. In play, the
 		// NightModeEnabled setter turns the light on.
-		if (GameController.Instance.GameState == GameController.GameStates.SelectMarble)
+		if (GameController.Instance.GameState == GameController.GameStates.Home)
 		{
 			// Listen
 			GameController.Instance.OnGameStateUpdated += OnGameStateUpdated;

@@ -11,7 +11,7 @@ public class Ory_Properties : MarbleProperties
 	{
 		// Listens only when created during marble selection. Otherwise the NightModeEnabled setter
 		// alone turns the light on.
-		if (GameController.Instance.GameState == GameController.GameStates.SelectMarble)
+		if (GameController.Instance.GameState == GameController.GameStates.Home)
 		{
 			// Listen
 			GameController.Instance.OnGameStateUpdated += OnGameStateUpdated;

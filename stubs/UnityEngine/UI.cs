@@ -1,0 +1,102 @@
+// Stand-in for Unity's UI (UnityEngine.UI, and UnityEngine.RectOffset): graphics, buttons, toggles, sliders, scroll views, input fields and layout groups. Nothing is drawn and no UnityEvents fire: the host calls the game's handlers itself. Not the real library.
+
+namespace UnityEngine
+{
+    public class RectOffset
+    {
+        public int left;
+        public int right;
+        public int top;
+        public int bottom;
+
+        public RectOffset()
+        {
+        }
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    // Base of everything drawn on a canvas.
+    public abstract class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+
+        // The Image on the same object.
+        public Image image
+        {
+            get { return GetComponent<Image>(); }
+        }
+    }
+
+    public class Button : Selectable
+    {
+    }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+    }
+
+    public class Slider : Selectable
+    {
+        float sliderValue;
+
+        public float minValue = 0f;
+        public float maxValue = 1f;
+
+        public float value
+        {
+            get { return sliderValue; }
+            set { sliderValue = Mathf.Clamp(value, minValue, maxValue); }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public string text = "";
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public Vector2 velocity;
+
+        public void StopMovement()
+        {
+            velocity = Vector2.zero;
+        }
+    }
+
+    public class HorizontalLayoutGroup : Behaviour
+    {
+        public RectOffset padding = new RectOffset();
+    }
+}
