@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The typed input, one command a line:
 ///   press Type[:N].Method [arg]   a button, toggle, slider, touch or animation event on that scene component
-///                                 (the N-th of its type when there are several, counted from 0)
+///                                 (the N-th of its type when there are several, counted from 0); prints what it answers
 ///   wait SECONDS                  runs the frames of that much game time
 ///   enter|stay|exit NAME OTHER    a trigger contact between the newest active object NAME and OTHER
 ///                                 (the object of that name, else a collider tagged OTHER)
@@ -84,7 +84,9 @@ public static class HostCommands
         object[] arguments = parameters.Length == 0 ? null : new object[] { Parse(argument, parameters[0].ParameterType) };
         try
         {
-            method.Invoke(found[index], arguments);
+            object result = method.Invoke(found[index], arguments);
+            if (result != null && !(result is System.Collections.IEnumerator))
+                Console.WriteLine(typeName + "." + methodName + ": " + result);
         }
         catch (TargetInvocationException e)
         {
@@ -109,13 +111,9 @@ public static class HostCommands
 
     private static void Contact(string message, string name, string otherName)
     {
-        GameObject first = Newest(name);
-        GameObject other = Newest(otherName) ?? TaggedCollider(otherName);
-        if (first == null || other == null)
-        {
-            Console.WriteLine("No contact: " + name + " / " + otherName);
+        GameObject first, other;
+        if (!Find(name, otherName, out first, out other))
             return;
-        }
 
         // A disabled collider makes no contact, as in Unity.
         Collider firstCollider = first.GetComponent<Collider>();
@@ -142,13 +140,9 @@ public static class HostCommands
 
     private static void Hit(string name, string otherName, float impulse)
     {
-        GameObject first = Newest(name);
-        GameObject other = Newest(otherName) ?? TaggedCollider(otherName);
-        if (first == null || other == null)
-        {
-            Console.WriteLine("No collision: " + name + " / " + otherName);
+        GameObject first, other;
+        if (!Find(name, otherName, out first, out other))
             return;
-        }
 
         foreach (string message in new[] { "OnCollisionEnter", "OnCollisionStay" })
         {
@@ -167,6 +161,18 @@ public static class HostCommands
                 return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// The newest active object NAME, and OTHER: the object of that name, else a collider tagged so.
+    /// </summary>
+    private static bool Find(string name, string otherName, out GameObject first, out GameObject other)
+    {
+        first = Newest(name);
+        other = Newest(otherName) ?? TaggedCollider(otherName);
+        if (first == null || other == null)
+            Console.WriteLine("No contact: " + name + " / " + otherName);
+        return first != null && other != null;
     }
 
     private static GameObject Newest(string name)
