@@ -119,7 +119,6 @@ public class Areo_Properties : MarbleProperties
 	public override Color ResetPrimaryColor()
 	{
 		mainRenderer.material.SetColor("_Color", defaultPrimaryColor);
-		emissiveLight.color = defaultPrimaryColor;
 		return defaultPrimaryColor;
 	}
 	public override void SavePrimaryColor()

@@ -63,7 +63,7 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected void PassGate()
     {
-        Run("enter NextLevelGate Player", "wait 1.5", "press GameTouchController.ScreenPointerDown", "exit NextLevelGate Player");
+        Run("enter NextLevelGate Player", "wait 1.5", "press GameTouchController.ScreenPointerDown");
     }
 
     public void Dispose()
