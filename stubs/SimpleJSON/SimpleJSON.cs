@@ -89,11 +89,6 @@ namespace SimpleJSON
             get { return (int)AsDouble(); }
         }
 
-        public float AsFloat
-        {
-            get { return (float)AsDouble(); }
-        }
-
         // JSON true, the text "true", or a number other than 0.
         public bool AsBool
         {

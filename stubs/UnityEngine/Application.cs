@@ -30,11 +30,6 @@ namespace UnityEngine
             get { return RuntimePlatform.Android; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static NetworkReachability internetReachability
         {
             get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
@@ -102,11 +97,6 @@ namespace UnityEngine
             get { return EngineLoop.FrameTime; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return EngineLoop.FrameTime; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return EngineLoop.FrameTime; }
@@ -117,10 +107,6 @@ namespace UnityEngine
             get { return (float)(EngineLoop.now - EngineLoop.levelStart); }
         }
 
-        public static int frameCount
-        {
-            get { return EngineLoop.frame; }
-        }
     }
 
     public static class Debug

@@ -32,7 +32,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float time;
         public bool loop;
-        public bool playOnAwake = true;
 
         // Not serialized: a copy made by Instantiate is not playing.
         [NonSerialized] bool playing;
@@ -65,9 +64,5 @@ namespace UnityEngine
             time = 0f;
         }
 
-        public void Pause()
-        {
-            playing = false;
-        }
     }
 }

@@ -8,22 +8,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        // The Rigidbody on this object or the nearest parent holding one.
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Component body = t.gameObject.FindComponent(typeof(Rigidbody));
-                    if (body != null)
-                    {
-                        return (Rigidbody)body;
-                    }
-                }
-                return null;
-            }
-        }
     }
 
     public class SphereCollider : Collider
@@ -76,9 +60,5 @@ namespace UnityEngine
             get { return (Collider)other.FindComponent(typeof(Collider)); }
         }
 
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : (Rigidbody)other.FindComponent(typeof(Rigidbody)); }
-        }
     }
 }

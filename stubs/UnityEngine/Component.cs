@@ -85,10 +85,6 @@ namespace UnityEngine
             return go.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component

@@ -329,11 +329,6 @@ namespace UnityEngine
             invokes.RemoveAll(c => c.owner == (object)owner && (methodName == null || c.methodName == methodName));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(c => c.owner == (object)owner && (methodName == null || c.methodName == methodName));
-        }
-
         internal static void RunInvokes()
         {
             foreach (InvokeCall call in invokes.ToArray())

@@ -21,7 +21,6 @@ namespace UnityEngine
         internal static double levelStart;
         internal static int fixedCount;
         internal static int endCount;
-        internal static int activeScene;
 
         // True while Resources builds a prefab template: new objects are then outside the scene.
         internal static bool BuildingTemplate;
@@ -78,7 +77,6 @@ namespace UnityEngine
             levelStart = 0;
             fixedCount = 0;
             endCount = 0;
-            activeScene = 0;
             quitRequested = false;
             PlayerPrefs.Drop();
         }
@@ -142,7 +140,6 @@ namespace UnityEngine
                 pendingScene = -1;
                 ClearScene();
                 levelStart = now;
-                activeScene = index;
                 Action build;
                 if (sceneBuilders.TryGetValue(index, out build))
                 {

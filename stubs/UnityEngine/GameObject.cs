@@ -193,17 +193,5 @@ namespace UnityEngine
             }
         }
 
-        // Calls the method of that name on every component of this object (not sent to inactive objects).
-        public void SendMessage(string methodName, object value)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            foreach (Component c in components.ToArray())
-            {
-                EngineLoop.SendTo(c, methodName, value);
-            }
-        }
     }
 }

@@ -481,11 +481,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         // Max excluded.
         public static int Range(int min, int max)
         {

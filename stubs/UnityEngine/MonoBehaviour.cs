@@ -41,24 +41,5 @@ namespace UnityEngine
             Coroutines.AddInvoke(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Coroutines.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Coroutines.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Coroutines.IsInvoking(this, methodName);
-        }
     }
 }

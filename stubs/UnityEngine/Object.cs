@@ -31,11 +31,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().Name + ")";
@@ -138,13 +133,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        // Only active scene objects, as Unity finds them.
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

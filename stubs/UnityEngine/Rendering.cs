@@ -138,15 +138,6 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                Material own = material;
-                return own != null ? new Material[] { own } : new Material[0];
-            }
-            set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-        }
     }
 
     public class MeshRenderer : Renderer

@@ -71,16 +71,6 @@ namespace UnityEngine
             return b == 0f ? a : a / b;
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         // A name, or a path of names separated by '/', below this transform.
         public Transform Find(string n)
         {
@@ -105,28 +95,10 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (ReferenceEquals(t, p))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public Vector3 localPosition
         {
             get { return localPos; }
             set { localPos = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
         }
 
         public Vector3 localScale

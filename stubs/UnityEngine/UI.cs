@@ -68,16 +68,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float sliderValue;
-
-        public float minValue = 0f;
-        public float maxValue = 1f;
-
-        public float value
-        {
-            get { return sliderValue; }
-            set { sliderValue = Mathf.Clamp(value, minValue, maxValue); }
-        }
+        public float value;
     }
 
     public class InputField : Selectable
