@@ -83,7 +83,7 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(!switches, GameBillings.Instance.IsGamePurchased);
         Assert.Equal(switches ? 0 : 10, LevelsManager.Instance.CheckPointLevel);
         if (switches)
-            Assert.Equal("Stone;\n50\n1", Backup(oldUser));
+            Assert.Equal("Stone;\n50\n0", Backup(oldUser));
     }
 
     // Job 21
@@ -110,7 +110,8 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.False(Shown("loadingPanel"));
         Assert.Equal(50, PointsManager.Instance.GetBestScore);
         Assert.True(Array.Find(MarblesManager.Instance.MarblesList, m => m.id == "Stone").unlocked);
-        Assert.True(GameBillings.Instance.IsGamePurchased);
+        // The studio server never vouches for a purchase, so PRO is not restored.
+        Assert.False(GameBillings.Instance.IsGamePurchased);
         Assert.Contains(PlayerPrefsKeys.BestScore + "=50", File.ReadAllText(Path.Combine(DataPath, "device2", "PlayerPrefsMC.txt")));
     }
 

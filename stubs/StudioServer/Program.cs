@@ -32,15 +32,16 @@ namespace StudioServer
             // year-month-day-hour-minute-second, the six numbers DailyPrizeManager splits
             app.MapGet("/mc/currentDate.php", () => DateTime.Now.ToString("yyyy-M-d-H-m-s", CultureInfo.InvariantCulture));
 
-            // cloudBackup.php?user=..&marbles=..&best=..&pro=.. keeps that player's backup
-            app.MapGet("/mc/cloudBackup.php", (string user, string marbles, int? best, int? pro) =>
+            // cloudBackup.php?user=..&marbles=..&best=..&pro=.. keeps that player's backup. The PRO flag it is sent is not
+            // kept: a purchase is only the store's to confirm, so the stand-in never vouches for one.
+            app.MapGet("/mc/cloudBackup.php", (string user, string marbles, int? best) =>
             {
                 if (string.IsNullOrEmpty(user))
                 {
                     return Results.BadRequest();
                 }
 
-                backups[user] = (marbles ?? "") + "\n" + (best ?? 0) + "\n" + (pro ?? 0);
+                backups[user] = (marbles ?? "") + "\n" + (best ?? 0) + "\n0";
                 return Results.Text("OK");
             });
 
