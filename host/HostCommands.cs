@@ -10,6 +10,7 @@ using UnityEngine.UI;
 /// The typed input, one command a line:
 ///   press Type[:N].Method [arg]   a button, toggle, slider, touch or animation event on that scene component
 ///                                 (the N-th of its type when there are several, counted from 0); prints what it answers
+///   press OBJECT.field value      ticks a toggle or drags a slider named OBJECT (`press dontShowToggle.isOn true`)
 ///   wait SECONDS                  runs the frames of that much game time
 ///   enter|stay|exit NAME OTHER    a trigger contact between the newest active object NAME and OTHER
 ///                                 (the object of that name, else a collider tagged OTHER)
@@ -67,6 +68,11 @@ public static class HostCommands
         }
 
         List<MonoBehaviour> found = EngineLoop.FindAll<MonoBehaviour>(true).FindAll(c => c.GetType().Name == typeName);
+        if (found.Count == 0)
+        {
+            SetWidget(typeName, methodName, argument);
+            return;
+        }
         if (index >= found.Count)
         {
             Console.WriteLine("No " + typeName + " in the scene");
@@ -92,6 +98,24 @@ public static class HostCommands
         {
             Debug.LogException(e.InnerException);
         }
+    }
+
+    /// <summary>
+    /// A toggle or slider named after its object, ticked or dragged by the player: `press dontShowToggle.isOn true`.
+    /// </summary>
+    private static void SetWidget(string objectName, string member, string argument)
+    {
+        GameObject widget = EngineLoop.FindAll<GameObject>(true).FindLast(go => go.name == objectName);
+        foreach (Component component in widget != null ? widget.GetComponents<Component>() : new Component[0])
+        {
+            FieldInfo field = component.GetType().GetField(member);
+            if (field != null)
+            {
+                field.SetValue(component, Parse(argument, field.FieldType));
+                return;
+            }
+        }
+        Console.WriteLine("No " + objectName + "." + member + " in the scene");
     }
 
     private static object Parse(string text, Type type)

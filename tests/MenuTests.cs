@@ -34,9 +34,8 @@ public class MenuTests : GameTest
     // The player drags a slider of the colour picker: it takes the value and tells the panel.
     private void Drag(string slider, float value)
     {
-        ProFeaturesPanel panel = EngineLoop.FindAll<ProFeaturesPanel>(true)[0];
-        ((Slider)typeof(ProFeaturesPanel).GetField(slider + "Slider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel)).value = value;
-        Run("press ProFeaturesPanel." + char.ToUpper(slider[0]) + slider.Substring(1) + "Changed " + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        string text = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        Run("press " + slider + "Slider.value " + text, "press ProFeaturesPanel." + char.ToUpper(slider[0]) + slider.Substring(1) + "Changed " + text);
     }
 
     // Each step a tap on the screen or the marble entering that trigger, then time for the tutorial to go on.
@@ -165,7 +164,7 @@ public class MenuTests : GameTest
 
         Run("press UIManager.ShowMarbles_Button");
         Assert.True(Find("tipsPanelAnim").activeSelf);
-        Find("dontShowToggle").GetComponent<Toggle>().isOn = true;
+        Run("press dontShowToggle.isOn true");
         Run("press TipsController.TipsPopup_Button", "press UIManager.HideMarblesList", "wait 1", "press UIManager.ShowMarbles_Button");
         Assert.False(Find("tipsPanelAnim").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.Tip_MarblesList));
