@@ -412,8 +412,7 @@ public class UIManager : MonoBehaviour
     public void ShowContinuePanel()
     {
         continuePanel.SetActive(true);
-        // The label shows the selected block index as it is stored, not a level number.
-        continueWithCoinLabel.text = levelSelected.ToString();
+        continueWithCoinLabel.text = (levelSelected + 1).ToString();
     }
 
     public void ShowBuyProVersion()
