@@ -10,7 +10,8 @@ using UnityEngine.UI;
 /// The typed input, one command a line:
 ///   press Type[:N].Method [arg]   a button, toggle, slider, touch or animation event on that scene component
 ///                                 (the N-th of its type when there are several, counted from 0); prints what it answers
-///   press OBJECT.field value      ticks a toggle or drags a slider named OBJECT (`press dontShowToggle.isOn true`)
+///   press OBJECT.member [value]   sets a member of the components of the object named OBJECT, as a tick, a slider
+///                                 or a drag would (`press dontShowToggle.isOn true`); prints it without a value
 ///   wait SECONDS                  runs the frames of that much game time
 ///   enter|stay|exit NAME OTHER    a trigger contact between the newest active object NAME and OTHER
 ///                                 (the object of that name, else a collider tagged OTHER)
@@ -80,13 +81,16 @@ public static class HostCommands
         }
 
         MethodInfo method = found[index].GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (method == null)
+        // GameBillings' members are the store's and the cloud's callbacks: no button calls them.
+        if (method == null || found[index] is GameBillings)
         {
             Console.WriteLine("No " + typeName + "." + methodName);
             return;
         }
 
         ParameterInfo[] parameters = method.GetParameters();
+        if (parameters.Length > 0 && Hidden(found[index], parameters[0].ParameterType, argument))
+            return;
         object[] arguments = parameters.Length == 0 ? null : new object[] { Parse(argument, parameters[0].ParameterType) };
         try
         {
@@ -101,7 +105,8 @@ public static class HostCommands
     }
 
     /// <summary>
-    /// A toggle or slider named after its object, ticked or dragged by the player: `press dontShowToggle.isOn true`.
+    /// A member of the components of the object named OBJECT: with a value, a toggle ticked, a slider or a drag moved by
+    /// the player (`press dontShowToggle.isOn true`, `press content.anchoredPosition (90,0)`); without one, printed.
     /// </summary>
     private static void SetWidget(string objectName, string member, string argument)
     {
@@ -109,13 +114,33 @@ public static class HostCommands
         foreach (Component component in widget != null ? widget.GetComponents<Component>() : new Component[0])
         {
             FieldInfo field = component.GetType().GetField(member);
-            if (field != null)
-            {
-                field.SetValue(component, Parse(argument, field.FieldType));
+            PropertyInfo property = component.GetType().GetProperty(member);
+            if (field == null && property == null)
+                continue;
+
+            Type type = field != null ? field.FieldType : property.PropertyType;
+            if (argument == null)
+                Console.WriteLine(objectName + "." + member + ": " + (field != null ? field.GetValue(component) : property.GetValue(component)));
+            else if (Hidden(component, type, argument))
                 return;
-            }
+            else if (field != null)
+                field.SetValue(component, Parse(argument, type));
+            else
+                property.SetValue(component, Parse(argument, type));
+            return;
         }
         Console.WriteLine("No " + objectName + "." + member + " in the scene");
+    }
+
+    /// <summary>
+    /// No text can be typed into an object that is hidden.
+    /// </summary>
+    private static bool Hidden(Component component, Type type, string argument)
+    {
+        if (type != typeof(string) || argument == null || component.gameObject.activeInHierarchy)
+            return false;
+        Console.WriteLine(component.name + " is hidden: no text can be typed into it");
+        return true;
     }
 
     private static object Parse(string text, Type type)

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
 /// Keeps the game's progress (coins, best score, unlocked marbles, extra lives, the PRO flag, the cloud player) in a
 /// file of its own under persistentDataPath, apart from the settings in PlayerPrefs. The first read loads the file,
-/// a value set reads back at once, and SaveFile writes it.
+/// a value set reads back at once, and SaveFile writes it, a line a value (backslashes and line breaks escaped).
 /// </summary>
 public static class PlayerPrefsMC
 {
@@ -32,7 +33,8 @@ public static class PlayerPrefsMC
                     {
                         int split = line.IndexOf('=');
                         if (split > 0)
-                            values[line.Substring(0, split)] = line.Substring(split + 1);
+                            values[line.Substring(0, split)] = Regex.Replace(line.Substring(split + 1), @"\\(.)",
+                                m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "r" ? "\r" : m.Groups[1].Value);
                     }
                 }
             }
@@ -86,7 +88,7 @@ public static class PlayerPrefsMC
     {
         List<string> lines = new List<string>();
         foreach (KeyValuePair<string, string> pair in Values)
-            lines.Add(pair.Key + "=" + pair.Value);
+            lines.Add(pair.Key + "=" + pair.Value.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r"));
 
         File.WriteAllLines(FilePath, lines);
     }

@@ -141,6 +141,9 @@ public class MenuTests : GameTest
         PlayerPrefs.Save();
         Launch();
         Assert.False(UIManager.Instance.soundsToggle.isOn);
+        // Music switched off and on again within its fade-out keeps playing.
+        Assert.Contains("Music.isPlaying: True", Run("press SoundManager.ToggleMusic true", "press SoundManager.ToggleMusic false",
+            "wait 1", "press Music.isPlaying"));
 
         Run("press SoundManager.ToggleSounds true", "press SoundManager.ToggleMusic true", "press SoundManager.ToggleVibro true",
             "press TutorialManager.SetShowTutorial false", "press TipsController.ResetTips", "wait 1");

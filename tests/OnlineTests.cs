@@ -86,6 +86,26 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
             Assert.Equal("Stone;\n50\n0", Backup(oldUser));
     }
 
+    // A player's name is kept whole: a line break in it saves no flag of its own.
+    [Fact]
+    public void SignInNameWithALineBreakLeavesProOffAfterARelaunch()
+    {
+        Environment.SetEnvironmentVariable("PLAY_GAMES_PLAYER", player + "\n" + PlayerPrefsKeys.IsProVersion + "=1");
+        Launch();
+        Run("wait 1");
+
+        // Relaunched signed out, on a copy of the data folder, so that the file is read again.
+        Environment.SetEnvironmentVariable("PLAY_GAMES_PLAYER", null);
+        string relaunch = Path.Combine(DataPath, "relaunch");
+        Directory.CreateDirectory(relaunch);
+        File.Copy(Path.Combine(DataPath, "PlayerPrefsMC.txt"), Path.Combine(relaunch, "PlayerPrefsMC.txt"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", relaunch);
+        EngineLoop.Reset();
+        Launch();
+        Assert.False(GameBillings.Instance.IsGamePurchased);
+        Assert.Equal(player + "\n" + PlayerPrefsKeys.IsProVersion + "=1", PlayerPrefsMC.GetString(PlayerPrefsKeys.CloudUserId));
+    }
+
     // Job 21
     [Fact]
     public void BackupIsRestoredIntoAFreshDataFolderOfTheSamePlayer()

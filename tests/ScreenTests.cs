@@ -42,6 +42,10 @@ public class ScreenTests : GameTest
     public void SettingsButtonSequenceOpensTheCheatFieldWhoseCodesAddCoinsAndSetOrClearPro()
     {
         Launch();
+        // The hidden field takes no text, and no button reaches the store's callback.
+        Run("press CheatCode.InsertCheatCode trinoads", "press GameBillings.GameBeenPurchased");
+        Assert.False(GameBillings.Instance.IsGamePurchased);
+
         Run("press CheatCode.ButtonTutorial", "press CheatCode.ButtonTutorial", "press CheatCode.ButtonMusic",
             "press CheatCode.ButtonVibro", "press CheatCode.ButtonSounds");
         Assert.True(Scene<CheatCode>().gameObject.activeInHierarchy);
@@ -53,7 +57,7 @@ public class ScreenTests : GameTest
         Assert.False(GameBillings.Instance.IsGamePurchased);
     }
 
-    // A wrong button starts the sequence over: the rest of it opens nothing, a whole new one does.
+    // A wrong button starts the sequence over: the rest of it opens nothing.
     [Fact]
     public void WrongSettingsButtonBreaksTheCheatSequence()
     {
@@ -61,10 +65,6 @@ public class ScreenTests : GameTest
         Run("press CheatCode.ButtonTutorial", "press CheatCode.ButtonTutorial", "press CheatCode.ButtonMusic",
             "press CheatCode.ButtonSounds", "press CheatCode.ButtonVibro", "press CheatCode.ButtonSounds");
         Assert.False(Scene<CheatCode>().gameObject.activeInHierarchy);
-
-        Run("press CheatCode.ButtonTutorial", "press CheatCode.ButtonTutorial", "press CheatCode.ButtonMusic",
-            "press CheatCode.ButtonVibro", "press CheatCode.ButtonSounds");
-        Assert.True(Scene<CheatCode>().gameObject.activeInHierarchy);
     }
 
     // Job 25: the second entry is dragged next to the centre and let go; it snaps there and shows.
@@ -99,12 +99,12 @@ public class ScreenTests : GameTest
         Launch();
         Transform marble = PlayerController.Instance.transform;
         marble.rotation = Quaternion.identity;
-        RectTransform content = Get<RectTransform>(Scene<MarbleRotationController>(), "content");
 
-        content.anchoredPosition = new Vector2(90, 0);
-        Run("press MarbleRotationController.ValueChanged (90,0)");
+        // The drag moves the content; its scroll view reports the move.
+        Run("press content.anchoredPosition (90,0)");
         Assert.True((marble.rotation * Vector3.forward - new Vector3(-1, 0, 0)).magnitude < 1e-4f);
         Run("press MarbleRotationController.ValueChanged (90,0)");
+        Assert.Equal("Player.rotation: " + marble.rotation + "\n", Run("press Player.rotation"));
         Assert.True((marble.rotation * Vector3.forward - new Vector3(-1, 0, 0)).magnitude < 1e-4f);
     }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UI (UnityEngine.UI, and UnityEngine.RectOffset): graphics, buttons, toggles, sliders, scroll views, input fields and layout groups. Nothing is drawn and no UnityEvents fire: the host calls the game's handlers itself. Not the real library.
+// Stand-in for Unity's UI (UnityEngine.UI, and UnityEngine.RectOffset): graphics, buttons, toggles, sliders, scroll views, input fields and layout groups. Nothing is drawn and no UnityEvents fire but a scroll view's when its content moves: the host calls the game's other handlers itself. Not the real library.
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -79,6 +80,23 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public Vector2 velocity;
+        public RectTransform content;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        Vector2 previous;
+
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        // Once a frame, as Unity's does, a content moved since the last frame raises onValueChanged with its position.
+        void LateUpdate()
+        {
+            if (content != null && content.anchoredPosition != previous)
+            {
+                previous = content.anchoredPosition;
+                onValueChanged.Invoke(previous);
+            }
+        }
 
         public void StopMovement()
         {
