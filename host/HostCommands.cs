@@ -16,6 +16,7 @@ using UnityEngine.UI;
 ///   enter|stay|exit NAME OTHER    a trigger contact between the newest active object NAME and OTHER
 ///                                 (the object of that name, else a collider tagged OTHER)
 ///   hit NAME OTHER IMPULSE        a collision of that impulse between them
+///   place NAME OTHER              the physics rolling the newest active object NAME to where OTHER is (found as above)
 ///   show                          prints every active text as `object: text`
 /// Every command but wait and show runs one frame after it.
 /// </summary>
@@ -45,6 +46,12 @@ public static class HostCommands
             case "hit":
                 string[] hit = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 Hit(hit[1], hit[2], float.Parse(hit[3], CultureInfo.InvariantCulture));
+                EngineLoop.Step();
+                break;
+            case "place":
+                GameObject placed, target;
+                if (Find(words[1], words[2], out placed, out target))
+                    placed.transform.position = target.transform.position;
                 EngineLoop.Step();
                 break;
             case "show":
@@ -161,12 +168,7 @@ public static class HostCommands
     private static void Contact(string message, string name, string otherName)
     {
         GameObject first, other;
-        if (!Find(name, otherName, out first, out other))
-            return;
-
-        // A disabled collider makes no contact, as in Unity.
-        Collider firstCollider = first.GetComponent<Collider>();
-        if (firstCollider != null && !firstCollider.enabled)
+        if (!Find(name, otherName, out first, out other) || !Touches(first) || !Touches(other))
             return;
 
         Send(first, message, other);
@@ -190,7 +192,7 @@ public static class HostCommands
     private static void Hit(string name, string otherName, float impulse)
     {
         GameObject first, other;
-        if (!Find(name, otherName, out first, out other))
+        if (!Find(name, otherName, out first, out other) || !Touches(first) || !Touches(other))
             return;
 
         foreach (string message in new[] { "OnCollisionEnter", "OnCollisionStay" })
@@ -200,6 +202,14 @@ public static class HostCommands
             foreach (MonoBehaviour script in other.GetComponents<MonoBehaviour>())
                 EngineLoop.SendTo(script, message, new Collision(first, new Vector3(0, -impulse, 0)));
         }
+    }
+
+    /// <summary>
+    /// A side without an enabled collider, 3D or 2D, makes no contact and no collision, as in Unity.
+    /// </summary>
+    private static bool Touches(GameObject side)
+    {
+        return Array.Exists(side.GetComponents<Collider>(), c => c.enabled) || Array.Exists(side.GetComponents<Collider2D>(), c => c.enabled);
     }
 
     private static bool Handles(MonoBehaviour script, string message)

@@ -104,8 +104,15 @@ public class GadgetTests : GameTest
     }
 
     [Fact]
-    public void AHelperMarbleTakesCoinsAndTheSelectorDiscardsIt()
+    public void AHelperMarbleTakesCoinsAndTheSelectorDiscardsItButAGhostTakesNone()
     {
+        // With no marble unlocked the helper is a ghost, its collider off: it touches nothing.
+        PlayTo(4);
+        int ghostScore = Score;
+        Assert.DoesNotContain("Exception", Run("enter Coin _GhostHelper(Clone)", "enter Coin Helper"));
+        Assert.Equal(ghostScore, Score);
+        EngineLoop.Reset();
+
         PlayerPrefsMC.SetString(PlayerPrefsKeys.MarbleIdsUlocked, "Glass;");
         PlayerPrefsMC.SaveFile();
         PlayTo(4);
@@ -155,7 +162,9 @@ public class GadgetTests : GameTest
         Assert.DoesNotContain("Vibrate", soft);
         Assert.Contains("Vibrate", hard);
         Assert.False(Play.Find("Brick").GetComponent<Collider>().enabled);
-        Assert.NotNull(Play.Find("BrickPart(Clone)"));
+        Assert.True(Play.Find("BrickPart(Clone)").activeInHierarchy);
+        // A broken brick has no collider left to hit.
+        Assert.DoesNotContain("Vibrate", Run("hit Brick Player 2"));
 
         Transform slider = Play.Find("AutoMovementLocal").transform, spinner = Play.Find("LoadingAutoRotation").transform;
         Material sparks = Play.Find("ElectricityMaterial").GetComponent<MeshRenderer>().material;
@@ -172,6 +181,8 @@ public class GadgetTests : GameTest
         Run("enter FollowMeCamera Player", "enter TakeSilentPicture Player", "wait 1.5");
         Assert.Equal(Play.Find("FollowMeCamera").transform.position.y, Camera.main.transform.position.y, 3);
         Assert.True(GameController.Instance.takePicturesManager.PictureGamePresent);
+        Run("wait 1.5");
+        Assert.Null(Play.Find("BrickPart(Clone)"));
     }
 
     [Theory]
@@ -179,15 +190,14 @@ public class GadgetTests : GameTest
     [InlineData(1, "enter DoorLock Player")]
     [InlineData(7, "hit Electric Player 1")]
     [InlineData(7, "enter NutSlider Player")]
-    [InlineData(3, "enter BlackHole(Clone) Player")]
-    public void DestroyersLockedDoorsElectricityAndBlackHolesEndTheGame(int level, string contact)
+    // Pulled, rolled to the centre, let go once it is still, then taken.
+    [InlineData(3, "enter BlackHole(Clone) Player;place Player BlackHole(Clone);wait 1.2;stay BlackHole(Clone) Player")]
+    public void DestroyersLockedDoorsElectricityAndBlackHolesEndTheGame(int level, string contacts)
     {
         PlayTo(level);
-        // The marble sits still at the black hole's centre; the stand-in physics moves nothing by itself.
-        if (level == 3)
-            PlayerController.Instance.transform.position = Play.Find("BlackHole(Clone)").transform.position;
 
-        string output = Run(contact, "wait 2.5");
+        string output = Run(contacts.Split(';'));
+        output += Run("wait 2.5");
         Assert.True(Play.Marble.isKinematic);
         output += Run("wait 3", "show");
         Assert.Equal(GameController.GameStates.GameEnded, GameController.Instance.GameState);
@@ -231,11 +241,14 @@ public class GadgetTests : GameTest
 
         Run("hit Destroyer Player 4", "hit Destroyer Player 4");
         Assert.Single(EngineLoop.FindAll<MarbleBroken>(true));
+        Assert.NotNull(Play.Find("Shard1"));
         Run("wait 3");
         Assert.Equal(GameController.GameStates.GameEnded, GameController.Instance.GameState);
         Assert.Equal(1, Play.Saved(PlayerPrefsKeys.TotalPoints));
 
         Run("press GameController.EndGame", "wait 3");
+        Assert.Null(Play.Find("Shard1"));
+        Assert.Null(Play.Find("Shard2"));
         Assert.Equal(1, Play.Saved(PlayerPrefsKeys.TotalPoints));
         Assert.Contains("totalPointsLabel: 1", Run("show"));
     }

@@ -290,6 +290,8 @@ namespace UnityEngine
             {
                 return;
             }
+            // The children it entered with wake too, even those an Awake detaches.
+            Transform[] children = go.transform.children.ToArray();
             foreach (Component c in go.components.ToArray())
             {
                 if (!c.IsDestroyed && go.activeInHierarchy)
@@ -297,7 +299,7 @@ namespace UnityEngine
                     Wake(c);
                 }
             }
-            foreach (Transform child in go.transform.children.ToArray())
+            foreach (Transform child in children)
             {
                 if (go.activeInHierarchy)
                 {
