@@ -183,6 +183,16 @@ public class GadgetTests : GameTest
         Assert.True(GameController.Instance.takePicturesManager.PictureGamePresent);
         Run("wait 1.5");
         Assert.Null(Play.Find("BrickPart(Clone)"));
+
+        // The wheel queues a turn for each marble that enters and turns again until all are done; the pumps run while
+        // the marble stays and fade out when the game ends.
+        WheelSelector wheel = Play.Find("Wheel").GetComponent<WheelSelector>();
+        Run("enter Wheel Player", "enter Wheel Player", "press WheelSelector.Rotation90Completed");
+        Assert.Equal(2, Play.Field<int>(wheel, "rotationsToDo"));
+        Assert.Equal(1, Play.Field<int>(wheel, "rotationsDone"));
+        AudioSource pumps = Play.Find("Pumps").GetComponent<AudioSource>();
+        Run("exit Pumps EnableLevel", "stay Pumps Player", "press PumpsGroup_OnPlayerStay.HammerSmash", "hit Destroyer Player 5", "wait 3");
+        Assert.Equal(0f, pumps.volume);
     }
 
     [Theory]

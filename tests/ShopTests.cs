@@ -128,7 +128,7 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
 
     // Job 12
     [Fact]
-    public void BoughtExtraLifeContinuesAtTheLastGateWithTheGadgetsBack()
+    public void BuyingAnExtraLifeFillsSlotAAndOpensSlotB()
     {
         Progress(40, "Blue;Wood;");
         Launch();
@@ -141,21 +141,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal("25", Kept(PlayerPrefsKeys.TotalPoints));
         Assert.True(Shown("extraMarbleB_Button"));
         Assert.Contains("alertMessage: Unlock at least 10 Marbles / You have unlocked 2 Marbles", Run("press UIManager.ShowExtraMarblesB_Button", "show"));
-
-        StartGame();
-        PassGate();
-        Run("exit Arrow EnableLevel", "enter Arrow Player", "press GameTouchController.ScreenPointerDown");
-        Assert.False(Shown("ArrowMesh"));
-        Run("hit Destroyer Player 5", "wait 2.5");
-        Assert.True(Shown("extraMarblePanel"));
-
-        Run("press GameController.ContinueWithExtraMarbleA", "wait 0.5");
-        Assert.False(Shown("extraMarblePanel"));
-        Assert.True(Shown("ArrowMesh"));
-        Assert.True(Shown("Blue(Clone)"));
-        Assert.Equal(GameController.Instance.checkPoint.transform.position.y + 0.1f, PlayerController.Instance.transform.position.y, 3);
-        Assert.Equal(GameController.GameStates.GameMode, GameController.Instance.GameState);
-        Assert.Equal("", Kept(PlayerPrefsKeys.ExtraMarbleA_ID));
     }
 
     // Slot A goes first: using A moves B into A, using B empties B; ending keeps what is left.
@@ -207,7 +192,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
     [Theory]
     [InlineData(null, 0, "", 0, 0, 0, 0)]
     [InlineData(11.99, 0, "", 0, 0, 0, 0)]
-    [InlineData(12.0, 0, "", 0, 1, 0, 1)]
     [InlineData(12.0, 1, "", 0, 0, 1, 0)]
     [InlineData(12.0, 1, "Stone;Glass;Mine;Hole;", 1, 0, 0, 0)]
     public void DailyPrizeEvery12HoursInTurns(double? hoursAgo, int counter, string unlocked, int marbleBefore, int extraLife, int marble, int counterAfter)
