@@ -10,17 +10,8 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic
+        OutQuad
     }
 
     public class Tween
@@ -168,22 +159,6 @@ namespace DG.Tweening
             {
                 case Ease.Linear:
                     return t;
-                case Ease.InSine:
-                    return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine:
-                    return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine:
-                    return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) / 2f;
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) * (-2f * t + 2f) / 2f;
                 default:
                     // OutQuad, DOTween's default ease.
                     return 1f - (1f - t) * (1f - t);

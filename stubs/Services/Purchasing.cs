@@ -21,7 +21,6 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable
     }
 
     public class StandardPurchasingModule
@@ -87,7 +86,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args);
         void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
     }

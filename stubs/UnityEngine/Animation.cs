@@ -5,18 +5,12 @@ namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public float length
-        {
-            get { return 0f; }
-        }
     }
 
     public class AnimationState
     {
-        public string name;
         public float speed = 1f;
         public float time;
-        public bool enabled;
 
         public float length
         {
@@ -39,7 +33,6 @@ namespace UnityEngine
                 if (!states.TryGetValue(name, out state))
                 {
                     state = new AnimationState();
-                    state.name = name;
                     states.Add(name, state);
                 }
                 return state;
@@ -49,11 +42,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return false; }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            return false;
         }
 
         // Plays the default clip; false when there is none.

@@ -35,7 +35,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         Texture2D spriteTexture;
-        Rect spriteRect;
 
         internal Sprite()
         {
@@ -46,16 +45,10 @@ namespace UnityEngine
             get { return spriteTexture; }
         }
 
-        public Rect rect
-        {
-            get { return spriteRect; }
-        }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite sprite = new Sprite();
             sprite.spriteTexture = texture;
-            sprite.spriteRect = rect;
             sprite.name = texture != null ? texture.name : "";
             return sprite;
         }
@@ -64,10 +57,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string content;
-
-        public TextAsset() : this("")
-        {
-        }
 
         public TextAsset(string text)
         {

@@ -20,7 +20,6 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
     }
 
     public class CircleCollider2D : Collider2D
@@ -53,11 +52,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return other.transform; }
-        }
-
-        public Collider collider
-        {
-            get { return (Collider)other.FindComponent(typeof(Collider)); }
         }
 
     }

@@ -39,20 +39,9 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return go.CompareTag(tag);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
         }
 
         public T GetComponent<T>()
@@ -60,24 +49,9 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return go.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return go.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return go.GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal string methodName;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
 
@@ -112,7 +111,6 @@ namespace UnityEngine
             Coroutine co = new Coroutine();
             co.owner = owner;
             co.methodName = methodName;
-            co.routine = routine;
             co.stack.Push(routine);
             running.Add(co);
             Resume(co);
@@ -146,17 +144,6 @@ namespace UnityEngine
             foreach (Coroutine co in running.ToArray())
             {
                 if (co.owner == (object)owner && co.methodName == methodName)
-                {
-                    Stop(co);
-                }
-            }
-        }
-
-        internal static void StopByEnumerator(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.ToArray())
-            {
-                if (co.owner == (object)owner && co.routine == routine)
                 {
                     Stop(co);
                 }

@@ -2,8 +2,6 @@
 // its content moves (the listener the scene file would add). Not the real engine.
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     public class UnityEvent<T0>

@@ -83,21 +83,13 @@ namespace UnityEngine
             EngineLoop.ActiveChanged(this, wasActive);
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (FindComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && FindComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component.nextOwner = this;
@@ -159,11 +151,6 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)

@@ -26,11 +26,6 @@ namespace UnityEngine
             Coroutines.Stop(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.StopByEnumerator(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);

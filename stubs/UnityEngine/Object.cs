@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int nextInstanceId;
-
-        int instanceId = ++nextInstanceId;
         string objectName = "";
         internal bool destroyed;
 
@@ -23,12 +20,10 @@ namespace UnityEngine
             get { return destroyed; }
         }
 
-        // Instantiate of an asset: a shallow copy with an id of its own.
+        // Instantiate of an asset: a shallow copy.
         internal Object CloneAsset()
         {
-            Object copy = (Object)MemberwiseClone();
-            copy.instanceId = ++nextInstanceId;
-            return copy;
+            return (Object)MemberwiseClone();
         }
 
         public override string ToString()
@@ -105,11 +100,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null, false, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -128,11 +118,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

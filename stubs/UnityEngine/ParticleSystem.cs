@@ -15,11 +15,6 @@ namespace UnityEngine
             {
                 this.constant = constant;
             }
-
-            public static implicit operator MinMaxCurve(float constant)
-            {
-                return new MinMaxCurve(constant);
-            }
         }
 
         // A view on the system: what is set here is set on the system.
@@ -53,14 +48,6 @@ namespace UnityEngine
         public bool IsAlive()
         {
             return false;
-        }
-
-        public void Play()
-        {
-        }
-
-        public void Stop()
-        {
         }
     }
 }

@@ -167,7 +167,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public enum ShadowProjection
@@ -178,17 +177,14 @@ namespace UnityEngine
 
     public enum ShadowQuality
     {
-        Disable = 0,
         HardOnly = 1,
         All = 2
     }
 
     public enum ShadowResolution
     {
-        Low = 0,
         Medium = 1,
-        High = 2,
-        VeryHigh = 3
+        High = 2
     }
 
     public static class QualitySettings

@@ -7,22 +7,13 @@ namespace UnityEngine
     {
         Force = 0,
         Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezePositionZ = 8
     }
 
     public class Rigidbody : Component
@@ -86,8 +77,6 @@ namespace UnityEngine
             {
                 case ForceMode.Impulse:
                     return f / mass;
-                case ForceMode.VelocityChange:
-                    return f;
                 case ForceMode.Acceleration:
                     return f * Time.fixedDeltaTime;
                 default:

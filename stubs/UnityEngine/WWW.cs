@@ -73,11 +73,6 @@ namespace UnityEngine
             get { return isDone ? failure : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return isDone ? body : new byte[0]; }
-        }
-
         public string text
         {
             get { return isDone ? Encoding.UTF8.GetString(body) : ""; }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the scene's wiring. Unity fills serialized fields from the scene file, which is not
-// written here, so still-null fields get blank placeholders (DESIGN.md "The scene's wiring"). Not the real engine.
+// written here, so a still-null field gets what the object's hierarchy or the scene holds, else a blank placeholder (a new object
+// named after the field, "", an empty array or list); each method below says its rule. Not the real engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
