@@ -46,7 +46,7 @@ public class AutoMovementNew : MonoBehaviour
         if (randomStartPosition)
         {
             positionValue = Random.Range(0, 2f);
-            transform.position = Vector3.Lerp(startPosition, targetPosition, UnityEngine.Random.Range(0, 1f));
+            transform.position = Vector3.Lerp(startPosition, targetPosition, Mathf.PingPong(positionValue, 1));
         }
         else
             transform.position = startPosition;

@@ -43,8 +43,9 @@ public class AutoRotationPingPong : AutoRotation
         }
 
         Vector3 newLocalRotation = Vector3.Lerp(localStartRotation, localEndRotation, Mathf.PingPong(positionValue, 1));
+        // MoveRotation takes a world rotation, so the local swing is turned by the parent's rotation.
         if (_rigid)
-            _rigid.MoveRotation(Quaternion.Euler(newLocalRotation));
+            _rigid.MoveRotation((transform.parent ? transform.parent.rotation : Quaternion.identity) * Quaternion.Euler(newLocalRotation));
         else
             transform.localEulerAngles = newLocalRotation;
     }

@@ -96,7 +96,7 @@ public class DailyPrizeManager : MonoBehaviour {
         WWW www = new WWW("http://www.studio.example/mc/currentDate.php");
         while (!www.isDone)
         {
-            yield return www;
+            yield return null;
 
             maxTime += Time.deltaTime;
             // Gives up after about 5 seconds of accumulated frame time; no prize is granted and
@@ -120,15 +120,6 @@ public class DailyPrizeManager : MonoBehaviour {
             yield return null;
         }
 
-        // First run only records the server date, so a prize can appear no earlier than the next
-        // launch 12 or more hours later.
-        if (string.IsNullOrEmpty(PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate)))
-        {
-            PlayerPrefs.SetString(PlayerPrefsKeys.DailyPrice_LastDate, www.text);
-            PlayerPrefs.Save();
-            yield break;
-        }
-
         try
         {
             string[] values = www.text.Split(new char[] { '-' });
@@ -139,6 +130,15 @@ public class DailyPrizeManager : MonoBehaviour {
 
             DateTime newDate = new DateTime(int.Parse(values[0]), int.Parse(values[1]), int.Parse(values[2]),
                                               int.Parse(values[3]), int.Parse(values[4]), int.Parse(values[5]));
+
+            // First run only records the server date, once it has parsed, so a prize can appear no
+            // earlier than the next launch 12 or more hours later.
+            if (string.IsNullOrEmpty(PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate)))
+            {
+                PlayerPrefs.SetString(PlayerPrefsKeys.DailyPrice_LastDate, www.text);
+                PlayerPrefs.Save();
+                yield break;
+            }
 
             values = PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate).Split(new char[] { '-' });
             DateTime lastDate = new DateTime(int.Parse(values[0]), int.Parse(values[1]), int.Parse(values[2]),

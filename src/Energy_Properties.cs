@@ -94,6 +94,7 @@ public class Energy_Properties : MarbleProperties
 		{
 			if(gameObject.activeSelf)
 			{
+				_audio.DOKill();
 				_audio.Play();
 				_audio.volume = 0;
 				_audio.DOFade(0.5f, 1);

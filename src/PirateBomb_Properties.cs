@@ -160,7 +160,7 @@ public class PirateBomb_Properties : MarbleProperties
 
     private void OnSoundsChanged(bool state)
     {
-        if (state)
+        if (state && wickFired)
         {
             _audio.DOKill();
             _audio.Play();

@@ -33,6 +33,8 @@ public class TakePictureController : MonoBehaviour
         Camera.main.targetTexture = null;
         
         byte[] bytes = screenShot.EncodeToPNG();                             
+        Destroy(rt);
+        Destroy(screenShot);
 
         // A file with the same name is overwritten by WriteAllBytes.
         string filename = Application.dataPath + "/Resources/Sprites/" + nameFile + ".png";       // Make a file name.

@@ -39,6 +39,7 @@ public class TakePicturesManager : MonoBehaviour
             case GameController.GameStates.GameMode:
                 // Entering game mode drops the previous game picture, so PictureGamePresent stays
                 // false until TakeGamePicture runs again.
+                Destroy(screenPicture);
                 screenPicture = null;
                 break;
         }
@@ -117,6 +118,7 @@ public class TakePicturesManager : MonoBehaviour
 
         byte[] bytes = collectionPicture.EncodeToPNG();
         System.IO.File.WriteAllBytes(urlPath, bytes);
+        Destroy(collectionPicture);
 
         PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, urlPath);
         PlayerPrefs.Save();
@@ -148,6 +150,7 @@ public class TakePicturesManager : MonoBehaviour
         Destroy(screenShotRenderTexture);
 
         var bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         var filename = GetUniquePath();
         System.IO.File.WriteAllBytes(filename, bytes);
 
@@ -162,6 +165,7 @@ public class TakePicturesManager : MonoBehaviour
         var position = camProMarblePicture.transform.localPosition;
         // The camera moves to its local origin for this render only and is then put back.
         camProMarblePicture.transform.localPosition = Vector3.zero;
+        Destroy(screenPicture);
         screenPicture = new RenderTexture(customWidth, Screen.height, 24);
         camProMarblePicture.targetTexture = screenPicture;
         camProMarblePicture.Render();
@@ -243,8 +247,10 @@ public class TakePicturesManager : MonoBehaviour
         Destroy(pictureCompositing.gameObject);
         yield return null;
         // Once cleared, a later save returns the stored path without composing again.
+        Destroy(screenPicture);
         screenPicture = null;
         System.IO.File.WriteAllBytes(urlPath, compositingPicture.EncodeToPNG());
+        Destroy(compositingPicture);
 
         PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, urlPath);
         PlayerPrefs.Save();

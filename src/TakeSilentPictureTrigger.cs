@@ -35,6 +35,7 @@ public class TakeSilentPictureTrigger : MonoBehaviour
 
         if (other.CompareTag(TagNames.Player))
         {
+            pivtureTaken = true;
             if(secondsDelay > 0)
             {
                 Invoke("TakeGamePicture", secondsDelay);

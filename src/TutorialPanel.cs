@@ -284,9 +284,9 @@ public class TutorialPanel : MonoBehaviour
         popUpPanel.gameObject.SetActive(false);
 
         // Let's test your abilities. Catch all the Coins
-        yield return ShowMessageToTap("Ok! Let's test your abilities and try to catch all the coins here!", true, true, false);
-        // Reset right before the run, so only coins caught in this run are counted.
+        // Reset before the tap that opens the gate, so every coin caught in this run is counted.
         coins = 0;
+        yield return ShowMessageToTap("Ok! Let's test your abilities and try to catch all the coins here!", true, true, false);
         GameTouchController.Instance.GameTouchesEnabled = true;
         yield return WaitForPathTrigger();
         GameTouchController.Instance.GameTouchesEnabled = false;

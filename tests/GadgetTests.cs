@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -193,6 +194,18 @@ public class GadgetTests : GameTest
         AudioSource pumps = Play.Find("Pumps").GetComponent<AudioSource>();
         Run("exit Pumps EnableLevel", "stay Pumps Player", "press PumpsGroup_OnPlayerStay.HammerSmash", "hit Destroyer Player 5", "wait 3");
         Assert.Equal(0f, pumps.volume);
+    }
+
+    // A mover with a random start is placed at the point of its sweep that its first moving frame goes on from.
+    [Fact]
+    public void AMoverWithARandomStartIsPlacedWhereItsSweepGoesOn()
+    {
+        AutoMovementNew mover = (AutoMovementNew)new GameObject("Mover").AddComponent(typeof(AutoMovementNew));
+        typeof(AutoMovementNew).GetField("relativeMovement", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mover, Vector3.right);
+        typeof(AutoMovementNew).GetField("pilotedByActivator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mover, true);
+        EngineLoop.Step();
+
+        Assert.Equal(Mathf.PingPong(Play.Field<float>(mover, "positionValue"), 1), mover.transform.position.x, 4);
     }
 
     [Theory]

@@ -131,6 +131,9 @@ public class MenuTests : GameTest
         Assert.True(Find("Sparks").activeSelf);
         Run("press UIManager.ShowProMarbleFeatures", "press ProFeaturesPanel.CustomFeature_Switch_Button");
         Assert.False(Find("Sparks").activeSelf);
+        // Sounds switched off and on again leave the unlit wick silent.
+        Run("press SoundManager.ToggleSounds true", "press SoundManager.ToggleSounds false", "wait 1");
+        Assert.Equal(0f, MarblesManager.Instance.MarbleProperty.GetComponent<AudioSource>().volume);
     }
 
     // Job 17

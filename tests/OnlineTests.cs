@@ -163,7 +163,9 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         StartGame();
         for (int gate = 0; gate < 10; gate++)
             PassGate();
-        Run("enter TakeSilentPicture Player", "press GameController.AbandonGame", "wait 3");
+        Run("enter TakeSilentPicture Player");
+        RenderTexture taken = Play.Field<RenderTexture>(GameController.Instance.takePicturesManager, "screenPicture");
+        Run("press GameController.AbandonGame", "wait 3");
         Assert.True(Shown("shareButton"));
 
         string frame = Run("press GameController.SharePicture_Button", "wait 0.25", "show");
@@ -173,6 +175,8 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Matches("chooser \"Share it\" -> ACTION_SEND type=image/png EXTRA_STREAM=file://.*\\.png EXTRA_TEXT=\n", shared);
         Assert.True(File.Exists(Regex.Match(shared, "file://(\\S+\\.png)").Groups[1].Value));
         Assert.False(Shown("loadingPanel"));
+        // Once framed, the game picture's render texture is let go.
+        Assert.True(taken == null);
     }
 
     // Job 22: the home screen's collection picture, marble picture and message.

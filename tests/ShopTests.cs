@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -207,6 +209,29 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(marble, PlayerPrefs.GetInt(PlayerPrefsKeys.FreeMarble));
         Assert.Equal(counterAfter, PlayerPrefs.GetInt(PlayerPrefsKeys.PrizeCounter));
         Assert.Equal(hoursAgo != 11.99, PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate) != saved);
+    }
+
+    // A first reply that is not a date is not kept, so a later launch can still record the server's date.
+    [Fact]
+    public void DailyPrizeKeepsNoFirstReplyThatIsNotADate()
+    {
+        WebApplication busy = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        busy.MapGet("/mc/currentDate.php", () => "Server busy, try again later");
+        busy.StartAsync().Wait();
+        string studio = Environment.GetEnvironmentVariable("http_proxy");
+        Environment.SetEnvironmentVariable("http_proxy", busy.Urls.First());
+        try
+        {
+            Launch();
+            Run("wait 1");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("http_proxy", studio);
+            busy.StopAsync().Wait();
+        }
+
+        Assert.Equal("", PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate));
     }
 
     // Job 13's free marble, only while free marbles remain.

@@ -98,6 +98,12 @@ namespace UnityEngine
 
         static void RunFrame()
         {
+            // While a web request is under way a frame takes its real time, as on a device, so a
+            // game's own timeout for it counts against the network.
+            if (WWW.inFlight > 0)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(FrameTime));
+            }
             frame++;
             now = frame * (double)FrameTime;
 

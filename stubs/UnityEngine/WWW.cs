@@ -16,9 +16,13 @@ namespace UnityEngine
         byte[] body = new byte[0];
         string failure;
 
+        // Requests not yet ended.
+        internal static int inFlight;
+
         public WWW(string url)
         {
             address = url;
+            System.Threading.Interlocked.Increment(ref inFlight);
             task = Task.Run(() => Fetch());
         }
 
@@ -49,6 +53,10 @@ namespace UnityEngine
             catch (Exception e)
             {
                 failure = e.Message;
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref inFlight);
             }
         }
 
