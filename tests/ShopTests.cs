@@ -229,6 +229,7 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         {
             Environment.SetEnvironmentVariable("http_proxy", studio);
             busy.StopAsync().Wait();
+            ((IDisposable)busy).Dispose();
         }
 
         Assert.Equal("", PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate));
