@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 4, 5 and 6: the items, gadgets and level pieces the marble meets and the ways it is lost, with the reload of a
+/// The items, gadgets and level pieces the marble meets and the ways it is lost, with the reload of a
 /// level's gadgets at the checkpoint and the guards against ending twice.
 /// </summary>
 public class GadgetTests : GameTest

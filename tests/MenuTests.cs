@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The collection, the marble features panel, settings, tips and the tutorial (jobs 15-19).
+/// The collection, the marble features panel, settings, tips and the tutorial.
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -52,7 +52,6 @@ public class MenuTests : GameTest
         Assert.Equal(expected.b, actual.b, 3);
     }
 
-    // Job 15
     [Fact]
     public void CollectionCountsMarblesAndBestScoreThenHides()
     {
@@ -71,7 +70,6 @@ public class MenuTests : GameTest
         Assert.False(Find("collectionPanel").activeSelf);
     }
 
-    // Job 16
     [Fact]
     public void FeaturesPanelSwitchesNightModeAndSavesColoursOnClose()
     {
@@ -136,7 +134,6 @@ public class MenuTests : GameTest
         Assert.Equal(0f, MarblesManager.Instance.MarbleProperty.GetComponent<AudioSource>().volume);
     }
 
-    // Job 17
     [Fact]
     public void SettingsAreKeptAndTipsCanBeReset()
     {
@@ -159,7 +156,6 @@ public class MenuTests : GameTest
         Assert.True(Find("tipsPanelAnim").activeSelf);
     }
 
-    // Job 18
     [Fact]
     public void TipShowsAgainUntilClosedWithDontShowTicked()
     {
@@ -176,7 +172,6 @@ public class MenuTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.Tip_MarblesList));
     }
 
-    // Job 19
     [Fact]
     public void FirstGameWalksThroughTheTutorialThenItIsNotShownAgain()
     {

@@ -41,7 +41,7 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         PlayerPrefsMC.SaveFile();
     }
 
-    // Job 20: refused without a player, then signed in with the button.
+    // Refused without a player, then signed in with the button.
     [Fact]
     public void SignInButtonConnectsAndOpensAchievementsAndLeaderboard()
     {
@@ -106,7 +106,6 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(player + "\n" + PlayerPrefsKeys.IsProVersion + "=1", PlayerPrefsMC.GetString(PlayerPrefsKeys.CloudUserId));
     }
 
-    // Job 21
     [Fact]
     public void BackupIsRestoredIntoAFreshDataFolderOfTheSamePlayer()
     {
@@ -155,7 +154,7 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(2, MarblesManager.Instance.NumberFreeMarblesAvailable);
     }
 
-    // Job 22: the picture taken on level 9 is framed and shared after the game.
+    // The picture taken on level 9 is framed and shared after the game.
     [Fact]
     public void EndGamePictureTakenDuringPlayIsFramedAndShared()
     {
@@ -179,7 +178,7 @@ public class OnlineTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.True(taken == null);
     }
 
-    // Job 22: the home screen's collection picture, marble picture and message.
+    // The home screen's collection picture, marble picture and message.
     [Theory]
     [InlineData("ShareCollection_Button", "chooser \"Share your Collection\" -> ACTION_SEND type=image/png EXTRA_STREAM=file://.*\\.png EXTRA_TEXT=This is my Marble Collection!")]
     [InlineData("ShareProMarble_Button", "chooser \"Share Marble\" -> ACTION_SEND type=image/png EXTRA_STREAM=file://.*\\.png EXTRA_TEXT=Look at how awesome my Marble is!")]

@@ -26,7 +26,6 @@ public class ScreenTests : GameTest
         return Math.Abs(a.r - b.r) + Math.Abs(a.g - b.g) + Math.Abs(a.b - b.b);
     }
 
-    // Job 23
     [Fact]
     public void RateLinkOpensTheMarketAndQuitEndsTheGame()
     {
@@ -37,7 +36,6 @@ public class ScreenTests : GameTest
         Assert.True(EngineLoop.QuitRequested);
     }
 
-    // Job 24
     [Fact]
     public void SettingsButtonSequenceOpensTheCheatFieldWhoseCodesAddCoinsAndSetOrClearPro()
     {
@@ -67,7 +65,7 @@ public class ScreenTests : GameTest
         Assert.False(Scene<CheatCode>().gameObject.activeInHierarchy);
     }
 
-    // Job 25: the second entry is dragged next to the centre and let go; it snaps there and shows.
+    // The second entry is dragged next to the centre and let go; it snaps there and shows.
     [Fact]
     public void LevelPickerSnapsTheEntryLetGoNearTheCentreAndFadesItIn()
     {
@@ -92,7 +90,7 @@ public class ScreenTests : GameTest
         Assert.Equal(0f, label.color.a);
     }
 
-    // Job 26: the marble turns by how far the drag moved since the last change, and no more.
+    // The marble turns by how far the drag moved since the last change, and no more.
     [Fact]
     public void DraggingTheHomeMarbleTurnsIt()
     {
@@ -108,7 +106,7 @@ public class ScreenTests : GameTest
         Assert.True((marble.rotation * Vector3.forward - new Vector3(-1, 0, 0)).magnitude < 1e-4f);
     }
 
-    // Job 27: the colours drift only when the marble reaches a new low; the fader clears at start, covers at the end.
+    // The colours drift only when the marble reaches a new low; the fader clears at start, covers at the end.
     [Fact]
     public void BackgroundDriftsAsTheMarbleFallsAndFadesOnStartAndEnd()
     {
@@ -133,7 +131,7 @@ public class ScreenTests : GameTest
         Assert.True(fader.startColor.a >= 1f);
     }
 
-    // Job 28: the music fades with the game state and stays off once switched off; effects are silent without sounds.
+    // The music fades with the game state and stays off once switched off; effects are silent without sounds.
     [Fact]
     public void MusicAndEffectsFollowTheGameStateAndTheSettings()
     {
@@ -156,7 +154,6 @@ public class ScreenTests : GameTest
         Assert.Equal(0.7f, impact.volume, 3);
     }
 
-    // Job 29
     [Fact]
     public void ScreenshotToolWritesAPngIntoTheSprites()
     {
@@ -177,7 +174,7 @@ public class ScreenTests : GameTest
         }
     }
 
-    // Job 30: the device's density, not the fallback.
+    // The device's density, not the fallback.
     [Fact]
     public void ScreenDensityComesFromTheDevice()
     {

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The PRO store, the marble list, extra lives, the daily prize and the video rewards (jobs 10-14).
+/// The PRO store, the marble list, extra lives, the daily prize and the video rewards.
 /// </summary>
 public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
 {
@@ -53,7 +53,7 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Run("enter Coin Player", "press GameController.AbandonGame", "wait 3");
     }
 
-    // Job 10, and the PRO check: neither the unpaid store, a restore nor a setting passes it.
+    // The PRO check: neither the unpaid store, a restore nor a setting passes it.
     [Fact]
     public void UnpaidStoreAndRestoreStillAskToContinueOnALaterLevel()
     {
@@ -100,7 +100,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(GameController.GameStates.GameMode, GameController.Instance.GameState);
     }
 
-    // Job 11
     [Fact]
     public void MarbleListSelectsAndUnlocksWithCoinsButNotWithTooFew()
     {
@@ -128,7 +127,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal("Blue;Wood;", Kept(PlayerPrefsKeys.MarbleIdsUlocked));
     }
 
-    // Job 12
     [Fact]
     public void BuyingAnExtraLifeFillsSlotAAndOpensSlotB()
     {
@@ -170,7 +168,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(leftInA, Kept(PlayerPrefsKeys.ExtraMarbleA_ID));
     }
 
-    // Job 13
     [Fact]
     public void DailyPrizeGivesAFreeExtraLifeTakenWithoutCoins()
     {
@@ -235,7 +232,7 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal("", PlayerPrefs.GetString(PlayerPrefsKeys.DailyPrice_LastDate));
     }
 
-    // Job 13's free marble, only while free marbles remain.
+    // The daily prize's free marble, only while free marbles remain.
     [Theory]
     [InlineData("", true)]
     [InlineData("Stone;Glass;Mine;Hole;", false)]
@@ -255,7 +252,6 @@ public class ShopTests : GameTest, IClassFixture<StudioServerFixture>
         Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsKeys.FreeMarble));
     }
 
-    // Job 14
     [Fact]
     public void VideoRewardGivesThirtyCoinsThenCountsDownAndTheEndGameVideoAddsMore()
     {
