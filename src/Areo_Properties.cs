@@ -17,19 +17,18 @@ public class Areo_Properties : MarbleProperties
 		// saved RGB colour drives emission, light and trail.
 		if (PlayerPrefs.GetInt("AreoL") == 1) 
 		{				
-			Color newPrimaryColor = new Color(PlayerPrefs.GetFloat("AreoL-R"), PlayerPrefs.GetFloat("AreoL-G"), PlayerPrefs.GetFloat("AreoL-B"));
-			mainRenderer.material.SetColor("_EmissionColor", newPrimaryColor);
-			Color newSecondaryColor = newPrimaryColor;
-			emissiveLight.color = newSecondaryColor;
-			TrailColor = newSecondaryColor;
+			Color lightColor = new Color(PlayerPrefs.GetFloat("AreoL-R"), PlayerPrefs.GetFloat("AreoL-G"), PlayerPrefs.GetFloat("AreoL-B"));
+			mainRenderer.material.SetColor("_EmissionColor", lightColor);
+			emissiveLight.color = lightColor;
+			TrailColor = lightColor;
 		}
 		// Read after the light override but before the primary override, so it holds the
 		// material's own colour.
 		defaultPrimaryColor = mainRenderer.material.GetColor("_Color");
 		if (PlayerPrefs.GetInt("AreoP") == 1) 
 		{
-			Color newSecondaryColor = new Color(PlayerPrefs.GetFloat("AreoP-R"), PlayerPrefs.GetFloat("AreoP-G"), PlayerPrefs.GetFloat("AreoP-B"));
-			mainRenderer.material.SetColor("_Color", newSecondaryColor);
+			Color primaryColor = new Color(PlayerPrefs.GetFloat("AreoP-R"), PlayerPrefs.GetFloat("AreoP-G"), PlayerPrefs.GetFloat("AreoP-B"));
+			mainRenderer.material.SetColor("_Color", primaryColor);
 		}
 
 		// Only marbles created during marble selection listen for state changes. Others rely on
@@ -78,9 +77,8 @@ public class Areo_Properties : MarbleProperties
 	public override Color ResetLightColor()
 	{
 		mainRenderer.material.SetColor("_EmissionColor", defaultLightColor);
-		Color trailColor = defaultLightColor;
-		emissiveLight.color = trailColor;
-		TrailColor = trailColor;
+		emissiveLight.color = defaultLightColor;
+		TrailColor = defaultLightColor;
 		return defaultLightColor;
 	}
 	public override Color LightColor

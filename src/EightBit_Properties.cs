@@ -12,8 +12,8 @@ public class EightBit_Properties : MarbleProperties
 		if (PlayerPrefs.GetInt("8BitP") == 1) 
 		{
 			// A missing flag reads as 0. Only RGB is stored, so the loaded colour has alpha 1.
-			Color newSecondaryColor = new Color(PlayerPrefs.GetFloat("8BitP-R"), PlayerPrefs.GetFloat("8BitP-G"), PlayerPrefs.GetFloat("8BitP-B"));
-			mainRenderer.material.SetColor(GlobalVariables.Material_Color, newSecondaryColor);
+			Color primaryColor = new Color(PlayerPrefs.GetFloat("8BitP-R"), PlayerPrefs.GetFloat("8BitP-G"), PlayerPrefs.GetFloat("8BitP-B"));
+			mainRenderer.material.SetColor(GlobalVariables.Material_Color, primaryColor);
 		}
 	}
 	public override Color ResetPrimaryColor()

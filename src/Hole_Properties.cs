@@ -13,9 +13,9 @@ public class Hole_Properties : MarbleProperties
 		if (PlayerPrefs.GetInt("HoleP") == 1) 
 		{
 			// Missing keys read as 0. A saved colour also tints the trail, and alpha loads as 1.
-			Color newSecondaryColor = new Color(PlayerPrefs.GetFloat("HoleP-R"), PlayerPrefs.GetFloat("HoleP-G"), PlayerPrefs.GetFloat("HoleP-B"));
-			TrailColor = newSecondaryColor;
-			mainRenderer.material.SetColor(GlobalVariables.Material_Color, newSecondaryColor);
+			Color primaryColor = new Color(PlayerPrefs.GetFloat("HoleP-R"), PlayerPrefs.GetFloat("HoleP-G"), PlayerPrefs.GetFloat("HoleP-B"));
+			TrailColor = primaryColor;
+			mainRenderer.material.SetColor(GlobalVariables.Material_Color, primaryColor);
 		}
 	}
 	public override Color ResetPrimaryColor()

@@ -17,11 +17,10 @@ public class MrT_Properties : MarbleProperties
 		// alpha loading as 1.
 		if (PlayerPrefs.GetInt("MRTL") == 1) 
 		{				
-			Color newSecondaryColor = new Color(PlayerPrefs.GetFloat("MRTL-R"), PlayerPrefs.GetFloat("MRTL-G"), PlayerPrefs.GetFloat("MRTL-B"));
-			mainRenderer.material.SetColor(GlobalVariables.Material_EmissionColor, newSecondaryColor);
-			Color trailColor = newSecondaryColor;
-			emissiveLight.color = trailColor;
-			TrailColor = trailColor;
+			Color lightColor = new Color(PlayerPrefs.GetFloat("MRTL-R"), PlayerPrefs.GetFloat("MRTL-G"), PlayerPrefs.GetFloat("MRTL-B"));
+			mainRenderer.material.SetColor(GlobalVariables.Material_EmissionColor, lightColor);
+			emissiveLight.color = lightColor;
+			TrailColor = lightColor;
 		}
 
 		// Only marbles created during marble selection follow state changes. In play, the
@@ -70,9 +69,8 @@ public class MrT_Properties : MarbleProperties
 	public override Color ResetLightColor()
 	{
 		mainRenderer.material.SetColor(GlobalVariables.Material_EmissionColor, defaultLightColor);
-		Color trailColor = defaultLightColor;
-		emissiveLight.color = trailColor;
-		TrailColor = trailColor;
+		emissiveLight.color = defaultLightColor;
+		TrailColor = defaultLightColor;
 		return defaultLightColor;
 	}
 	public override Color LightColor
