@@ -89,7 +89,7 @@ public class DailyPrizeManager : MonoBehaviour {
     IEnumerator CheckDailyPrize_CR()
     {
         float delayTime = 1;
-        float maxTime = 0;
+        float elapsedTime = 0;
 
         // The reply is expected as six '-'-separated integers (year-month-day-hour-minute-second);
         // anything else ends the check without a prize.
@@ -98,10 +98,10 @@ public class DailyPrizeManager : MonoBehaviour {
         {
             yield return null;
 
-            maxTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
             // Gives up after about 5 seconds of accumulated frame time; no prize is granted and
             // the stored date is left untouched.
-            if (maxTime > 5)
+            if (elapsedTime > 5)
                 yield break;
 
             delayTime -= Time.deltaTime;

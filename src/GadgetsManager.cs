@@ -48,11 +48,11 @@ public class GadgetsManager : MonoBehaviour {
         }        
     }
 
-    private GadgetBehavior CreateGadget(Transform transPosition, GadgetBehavior gadgetPrefab)
+    private GadgetBehavior CreateGadget(Transform parent, GadgetBehavior gadgetPrefab)
     {
         // Passing false keeps the prefab's local transform, so the gadget is placed relative to
         // the gadget point as its child.
-        GadgetBehavior gadget = Instantiate(gadgetPrefab, transPosition, false);
+        GadgetBehavior gadget = Instantiate(gadgetPrefab, parent, false);
         return gadget;
     }
 }

@@ -418,11 +418,11 @@ public class GameController : MonoBehaviour {
         UnityAds.Instance.OnAdsResult += CallbackVideoEndGame;
         UnityAds.Instance.ShowAd(UnityAds.SkippableVideoType.NonSkikppable);        
     }
-    private void CallbackVideoEndGame(UnityAds.ResultVideo success)
+    private void CallbackVideoEndGame(UnityAds.ResultVideo result)
     {
         UIManager.Instance.LoadingEnabled = false;
 
-        if (success == UnityAds.ResultVideo.Finished)
+        if (result == UnityAds.ResultVideo.Finished)
         {
             UIManager.Instance.VideoButtonInteractable(false);
             UIManager.Instance.AddPointsForAds(GlobalVariables.RewardVideoEndGameCoins);
@@ -438,11 +438,11 @@ public class GameController : MonoBehaviour {
         UnityAds.Instance.OnAdsResult += CallbackVideoFreeMarble;
         UnityAds.Instance.ShowAd(UnityAds.SkippableVideoType.NonSkikppable);
     }
-    private void CallbackVideoFreeMarble(UnityAds.ResultVideo success)
+    private void CallbackVideoFreeMarble(UnityAds.ResultVideo result)
     {
         UIManager.Instance.LoadingEnabled = false;
 
-        if (success == UnityAds.ResultVideo.Finished)
+        if (result == UnityAds.ResultVideo.Finished)
         {
             UIManager.Instance.VideoButtonInteractable(false);
 

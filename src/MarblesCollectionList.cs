@@ -109,9 +109,9 @@ public class MarblesCollectionList : MonoBehaviour
 	{
 		// The count is read once. Each hide waits a fixed step, so the marbles disappear one after
 		// another.
-		int loop = marbleDrags.Count;
+		int marblesAmount = marbleDrags.Count;
 
-		for (int i = 0; i < loop; ++i) {
+		for (int i = 0; i < marblesAmount; ++i) {
 			marbleDrags [i].HideMarble ();
 			yield return new WaitForFixedUpdate ();
 		}

@@ -124,9 +124,9 @@ public class MarblesManager : MonoBehaviour {
 		// receives false.
 		if (helpersAvailable.Count > 0) {
 			// We pick an available and different marble as a helper
-            int randomId = UnityEngine.Random.Range(0, helpersAvailable.Count);
-			string marbleId = helpersAvailable[randomId];
-			helpersAvailable.RemoveAt (randomId);
+            int randomIndex = UnityEngine.Random.Range(0, helpersAvailable.Count);
+			string marbleId = helpersAvailable[randomIndex];
+			helpersAvailable.RemoveAt (randomIndex);
 
             // Waits for the inner load coroutine to finish before the handler runs.
             yield return LoadHelper_CR(helperTrans, marbleId);

@@ -25,8 +25,8 @@ public class NativeDPI : MonoBehaviour
             dpi = GetDpi();
 #elif UNITY_ANDROID
 		try{
-			AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 			AndroidJavaObject metrics = new AndroidJavaObject ("android.util.DisplayMetrics");
 
 			currentActivity.Call<AndroidJavaObject> ("getWindowManager").Call<AndroidJavaObject> ("getDefaultDisplay").Call ("getMetrics", metrics);

@@ -19,16 +19,16 @@ public class SetImageColor : MonoBehaviour
 
     private void OnEnable()
     {
-        foreach (Image IG in colorLightGroup)
-            IG.color = BackgroundColor.Instance.LightColor;
+        foreach (Image image in colorLightGroup)
+            image.color = BackgroundColor.Instance.LightColor;
 
-        foreach (Image IG in colorDarkGroup)
-            IG.color = BackgroundColor.Instance.DarkColor;
+        foreach (Image image in colorDarkGroup)
+            image.color = BackgroundColor.Instance.DarkColor;
 
-        foreach (TextMeshProUGUI IG in colorLightLabelsGroup)
-            IG.color = BackgroundColor.Instance.LightColor;
+        foreach (TextMeshProUGUI label in colorLightLabelsGroup)
+            label.color = BackgroundColor.Instance.LightColor;
 
-        foreach (TextMeshProUGUI IG in darkLightLabelsGroup)
-            IG.color = BackgroundColor.Instance.DarkColor;
+        foreach (TextMeshProUGUI label in darkLightLabelsGroup)
+            label.color = BackgroundColor.Instance.DarkColor;
     }
 }

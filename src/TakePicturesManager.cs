@@ -83,20 +83,20 @@ public class TakePicturesManager : MonoBehaviour
         return picturePath;
     }
 
-    IEnumerator TakePictureCollection_CR(string urlPath)
+    IEnumerator TakePictureCollection_CR(string picturePath)
     {
         // ReadPixels copies the current screen, so it must wait until the frame has finished
         // rendering.
         yield return new WaitForEndOfFrame();
         Rect pictureRect = new Rect();
-        float precScreen = (Screen.width * 1f) / Screen.height;
+        float screenAspect = (Screen.width * 1f) / Screen.height;
         float widthRatio, size;
         // On screens wider than 5:8, the square shrinks as the aspect grows and is centred. For
         // example, at 0.75 the ratio is .95 - .125 = .825, so a 1536-pixel-wide screen gives a
         // square of about 1267 pixels.
-        if (precScreen > 0.625f)    //5:8
+        if (screenAspect > 0.625f)    //5:8
         {
-            widthRatio = .95f - (precScreen - .625f);
+            widthRatio = .95f - (screenAspect - .625f);
             size = Screen.width * widthRatio;
             pictureRect.width = size;
             pictureRect.height = size;
@@ -117,10 +117,10 @@ public class TakePicturesManager : MonoBehaviour
         collectionPicture.ReadPixels(pictureRect, 0, 0);
 
         byte[] bytes = collectionPicture.EncodeToPNG();
-        System.IO.File.WriteAllBytes(urlPath, bytes);
+        System.IO.File.WriteAllBytes(picturePath, bytes);
         Destroy(collectionPicture);
 
-        PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, urlPath);
+        PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, picturePath);
         PlayerPrefs.Save();
     }
 
@@ -130,7 +130,7 @@ public class TakePicturesManager : MonoBehaviour
 
         // The title object exists only during this render and is destroyed after the file is
         // written.
-        var picturePrefab = GameObject.Instantiate(proMarbleTitle_prefab, null);
+        var proMarbleTitle = GameObject.Instantiate(proMarbleTitle_prefab, null);
         int width = 800;
         int height = 800;
 
@@ -154,7 +154,7 @@ public class TakePicturesManager : MonoBehaviour
         var filename = GetUniquePath();
         System.IO.File.WriteAllBytes(filename, bytes);
 
-        Destroy(picturePrefab);
+        Destroy(proMarbleTitle);
         PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, filename);
         PlayerPrefs.Save();
         return filename;
@@ -214,7 +214,7 @@ public class TakePicturesManager : MonoBehaviour
 
         yield return null;
 
-        var urlPath = GetUniquePath();
+        var picturePath = GetUniquePath();
 
         var pictureCompositing = Instantiate(pictureCompositing_prefab);
         // The short waits let the new compositing object settle before it is filled and before it
@@ -249,12 +249,12 @@ public class TakePicturesManager : MonoBehaviour
         // Once cleared, a later save returns the stored path without composing again.
         Destroy(screenPicture);
         screenPicture = null;
-        System.IO.File.WriteAllBytes(urlPath, compositingPicture.EncodeToPNG());
+        System.IO.File.WriteAllBytes(picturePath, compositingPicture.EncodeToPNG());
         Destroy(compositingPicture);
 
-        PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, urlPath);
+        PlayerPrefs.SetString(PlayerPrefsKeys.LastPicturePath, picturePath);
         PlayerPrefs.Save();
         yield return null;
-        callback(urlPath);
+        callback(picturePath);
     }
 }
