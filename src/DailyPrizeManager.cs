@@ -62,9 +62,9 @@ public class DailyPrizeManager : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
-        freeExtraMarble = PlayerPrefs.GetInt(PlayerPrefsKeys.FreeExtraMarble) == 1 ? true : false;
+        freeExtraMarble = PlayerPrefs.GetInt(PlayerPrefsKeys.FreeExtraMarble) == 1;
 
-        freeMarble = PlayerPrefs.GetInt(PlayerPrefsKeys.FreeMarble) == 1 ? true : false;
+        freeMarble = PlayerPrefs.GetInt(PlayerPrefsKeys.FreeMarble) == 1;
 
         StartCoroutine(CheckDailyPrize_CR());
 

@@ -127,11 +127,10 @@ public class GadgetStopper : GadgetBehavior
     IEnumerator StopMarble()
     {
         PlayerController.Instance.Rigidbody.useGravity = false;
-        Vector3 stopMe = Vector3.zero;
         while (marbleFrozen)
         {
             auraEffect.position = PlayerController.Instance.Rigidbody.position;
-            PlayerController.Instance.Rigidbody.velocity = stopMe;
+            PlayerController.Instance.Rigidbody.velocity = Vector3.zero;
             yield return null;
         }
     }

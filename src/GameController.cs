@@ -449,8 +449,7 @@ public class GameController : MonoBehaviour {
             // The marble is only unlocked if a daily free marble is still pending at this moment.
             if(DailyPrizeManager.Instance.UseFreeMarble())
             {
-                Sprite spr = MarblesManager.Instance.UnlockRandomFreeMarble();
-                UIManager.Instance.ShowMarbleWon(spr);
+                UIManager.Instance.ShowMarbleWon(MarblesManager.Instance.UnlockRandomFreeMarble());
                 PlayerPrefsMC.SaveFile();
             }
         }            

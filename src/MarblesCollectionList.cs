@@ -41,8 +41,8 @@ public class MarblesCollectionList : MonoBehaviour
 
 			timer += Time.deltaTime * 1.5f;
 
-			numMarbles.text = Mathf.RoundToInt (Mathf.Lerp (0, _numMarbles * 1.0f, timer)) + " Marble" + (_numMarbles > 1 ? "s" : string.Empty);
-			bestScore.text = "Best Score " + Mathf.FloorToInt (Mathf.Lerp (0, _bestScore * 1.0f, timer));
+			numMarbles.text = Mathf.RoundToInt (Mathf.Lerp (0, _numMarbles, timer)) + " Marble" + (_numMarbles > 1 ? "s" : string.Empty);
+			bestScore.text = "Best Score " + Mathf.FloorToInt (Mathf.Lerp (0, _bestScore, timer));
 		}
 
 		numMarbles.text = _numMarbles + " Marble" + (_numMarbles > 1 ? "s" : string.Empty);

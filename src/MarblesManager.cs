@@ -259,8 +259,7 @@ public class MarblesManager : MonoBehaviour {
 	public List<string> AllMarblesAvailable
 	{
 		get {
-			List<string> marbleIdsBeenUnlocked = new List<string> ();
-			marbleIdsBeenUnlocked = new List<string>(("Marbly;" + PlayerPrefsMC.GetString (PlayerPrefsKeys.MarbleIdsUlocked)).Split (';'));
+			List<string> marbleIdsBeenUnlocked = new List<string>(("Marbly;" + PlayerPrefsMC.GetString (PlayerPrefsKeys.MarbleIdsUlocked)).Split (';'));
 			// The saved string ends with ";", so Split leaves an empty last item, and this line
 			// removes it. With no saved ids the list is just "Marbly".
 			marbleIdsBeenUnlocked.RemoveAt (marbleIdsBeenUnlocked.Count - 1);

@@ -100,8 +100,8 @@ public class TakePicturesManager : MonoBehaviour
             size = Screen.width * widthRatio;
             pictureRect.width = size;
             pictureRect.height = size;
-            pictureRect.x = Mathf.FloorToInt((Screen.width * 1f - pictureRect.width) * .5f);
-            pictureRect.y = Mathf.FloorToInt((Screen.height * 1f - pictureRect.height) * .5f);
+            pictureRect.x = Mathf.FloorToInt((Screen.width - pictureRect.width) * .5f);
+            pictureRect.y = Mathf.FloorToInt((Screen.height - pictureRect.height) * .5f);
         }
         else
         {

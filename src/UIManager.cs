@@ -1251,7 +1251,7 @@ public class UIManager : MonoBehaviour
         while(timer < 1f)
         {
             timer += Time.deltaTime*2;
-            coinsText.text = "+" + Mathf.FloorToInt(Mathf.Lerp(currentPoints * 1f, coinsTotal * 1f, timer)).ToString();
+            coinsText.text = "+" + Mathf.FloorToInt(Mathf.Lerp(currentPoints, coinsTotal, timer)).ToString();
             yield return null;   
         }
 
@@ -1306,7 +1306,7 @@ public class UIManager : MonoBehaviour
         while (timer < 1f)
         {
             timer += Time.deltaTime * 2;
-            coinsText.text = "+" + Mathf.FloorToInt(Mathf.Lerp(0f, coinsWon * 1f, timer)).ToString();
+            coinsText.text = "+" + Mathf.FloorToInt(Mathf.Lerp(0f, coinsWon, timer)).ToString();
             yield return null;
         }
 
