@@ -247,14 +247,14 @@ public static class HostCommands
 
     private static void Show()
     {
-        foreach (Component text in EngineLoop.FindAll<Component>(false))
+        foreach (Component component in EngineLoop.FindAll<Component>(false))
         {
-            if (text is Text)
-                Print(text, ((Text)text).text);
-            else if (text is TMP_Text)
-                Print(text, ((TMP_Text)text).text);
-            else if (text is TextMesh)
-                Print(text, ((TextMesh)text).text);
+            if (component is Text)
+                Print(component, ((Text)component).text);
+            else if (component is TMP_Text)
+                Print(component, ((TMP_Text)component).text);
+            else if (component is TextMesh)
+                Print(component, ((TextMesh)component).text);
         }
     }
 

@@ -94,11 +94,10 @@ namespace SimpleJSON
         {
             get
             {
-                string text = Value;
-                bool flag;
-                if (bool.TryParse(text, out flag))
+                bool parsed;
+                if (bool.TryParse(Value, out parsed))
                 {
-                    return flag;
+                    return parsed;
                 }
                 return AsDouble() != 0;
             }

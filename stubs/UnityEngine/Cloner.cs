@@ -58,7 +58,7 @@ namespace UnityEngine
 
             // Enters the scene now: Awake and OnEnable when active.
             copy.SetActive(source.activeSelf);
-            return original is Component ? (Object)map[original] : copy;
+            return original is Component ? map[original] : copy;
         }
 
         // The copy's root is left inactive until everything is in place.

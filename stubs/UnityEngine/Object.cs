@@ -122,8 +122,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            List<T> found = EngineLoop.FindAll<T>(false);
-            return found.ToArray();
+            return EngineLoop.FindAll<T>(false).ToArray();
         }
     }
 }

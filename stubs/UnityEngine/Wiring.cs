@@ -86,8 +86,7 @@ namespace UnityEngine
             }
             if (Serialization.IsGameType(type))
             {
-                List<Component> inScene = EngineLoop.FindAll<Component>(true);
-                foreach (Component found in inScene)
+                foreach (Component found in EngineLoop.FindAll<Component>(true))
                 {
                     if (type.IsInstanceOfType(found))
                     {
@@ -102,8 +101,7 @@ namespace UnityEngine
                 work.Add(made);
                 return made;
             }
-            GameObject placeholder = NewPlaceholder(fieldName).gameObject;
-            return placeholder.GetComponent(type);
+            return NewPlaceholder(fieldName).gameObject.GetComponent(type);
         }
 
         // A new GameObject named after the field, under a blank root of its own.
