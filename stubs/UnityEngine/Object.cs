@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): the Object base class with Unity's destroyed-object rule, Destroy and Instantiate. Not the real engine.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
