@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -14,11 +13,6 @@ public class ScreenTests : GameTest
     private static T Scene<T>() where T : Component
     {
         return EngineLoop.FindAll<T>(true)[0];
-    }
-
-    private static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
     private static float Diff(Color a, Color b)
@@ -70,12 +64,12 @@ public class ScreenTests : GameTest
     public void LevelPickerSnapsTheEntryLetGoNearTheCentreAndFadesItIn()
     {
         Launch();
-        LevelNumber[] entries = Get<LevelNumber[]>(UIManager.Instance, "levelNumbers");
+        LevelNumber[] entries = Play.Field<LevelNumber[]>(UIManager.Instance, "levelNumbers");
         // The layout group puts the entries 180 apart, each centred under the view at -90 - 180 * index.
         for (int i = 0; i < entries.Length; i++)
             entries[i].transform.localPosition = new Vector3(90 + 180 * i, 0, 0);
-        RectTransform container = Get<RectTransform>(UIManager.Instance, "progressLevelsContainer");
-        TMP_Text label = Get<TMP_Text>(entries[1], "label");
+        RectTransform container = Play.Field<RectTransform>(UIManager.Instance, "progressLevelsContainer");
+        TMP_Text label = Play.Field<TMP_Text>(entries[1], "label");
 
         Run("press UIManager.OnBeginDrag_LevelSelection");
         container.anchoredPosition = new Vector2(-250, 0);
@@ -113,7 +107,7 @@ public class ScreenTests : GameTest
         Launch();
         StartGame();
         LineRenderer background = Scene<BackgroundColor>().GetComponent<LineRenderer>();
-        LineRenderer fader = Get<LineRenderer>(Scene<BackgroundColor>(), "fader");
+        LineRenderer fader = Play.Field<LineRenderer>(Scene<BackgroundColor>(), "fader");
         Transform marble = PlayerController.Instance.transform;
         Assert.False(fader.enabled);
 
@@ -136,8 +130,8 @@ public class ScreenTests : GameTest
     public void MusicAndEffectsFollowTheGameStateAndTheSettings()
     {
         Launch();
-        AudioSource music = Get<AudioSource>(SoundManager.Instance, "audioMusic");
-        AudioSource impact = Get<AudioSource>(SoundManager.Instance, "marbleImpact");
+        AudioSource music = Play.Field<AudioSource>(SoundManager.Instance, "audioMusic");
+        AudioSource impact = Play.Field<AudioSource>(SoundManager.Instance, "marbleImpact");
         Assert.Equal(0.8f, music.volume, 3);
 
         Run("press TutorialManager.SetShowTutorial false", "press GameController.Start_Button", "wait 0.5");
